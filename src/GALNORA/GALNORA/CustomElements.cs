@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace GALNORA
+{
+    public class CustomLabel : Label
+    {
+        public CustomLabel()
+        {
+        }
+    }
+}
