@@ -1,0 +1,7 @@
+namespace GALNORA.Interfaces
+{
+    public interface IAesProvider
+    {
+        string Decrypt(string encrypted, string key);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GALNORA.Interfaces
+{
+    public interface IHmacProvider
+    {
+        byte[] GenerateNewHmac(string key, ulong counter);
+    }
+}

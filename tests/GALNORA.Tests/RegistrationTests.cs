@@ -1,0 +1,70 @@
+using System;
+using Xamarin.Forms;
+using GALNORA.Objects;
+using Xunit;
+
+namespace GALNORA.Tests
+{
+    public class RegistrationTests : AppTest, IClassFixture<SeedServerFixture>
+    {
+        [Fact]
+        public void StartWithoutTokenShowsRegistrationAndRefusesAnEmptyNumber()
+        {
+            StartApp();
+            Assert.IsType<SplashRegistrationPage>(MainPage);
+            Assert.DoesNotContain("INVALID CELLNUMBER ENTERED", Platform.Render());
+
+            Do("Button REGISTER");
+
+            Assert.IsType<SplashRegistrationPage>(MainPage);
+            Assert.Contains("INVALID CELLNUMBER ENTERED", Platform.Render());
+        }
+
+        [Fact]
+        public void RegisterLeadsToActivationOnlyForAProvisionedNumberAndRightCredentials()
+        {
+            StartApp();
+            Do("Picker Country", "United Kingdom");
+            Do("Entry Cellphone Number", "0770-090-0999");
+            Assert.Contains("Entry Cellphone Number: 07700900999", Platform.Render());
+            Assert.Contains("ALERT OTP Seed Request: Your token has not been provisioned yet.", Do("Button REGISTER"));
+            Assert.IsType<SplashRegistrationPage>(MainPage);
+
+            Do("Entry Cellphone Number", "07700900123");
+            Environment.SetEnvironmentVariable("GALNORA_PASSWORD", "wrong");
+            try
+            {
+                Assert.Contains("Your token has not been provisioned yet.", Do("Button REGISTER"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GALNORA_PASSWORD", null);
+            }
+
+            Do("Button REGISTER");
+            Assert.Contains(ConfigurationProvider.ActivationCodePageSubHeading, Platform.Render());
+        }
+
+        [Fact]
+        public void ActivateSavesTheTokenOnlyForTheRightCode()
+        {
+            StartApp();
+            Do("Entry Cellphone Number", "0821234567");
+            Do("Button REGISTER");
+            Assert.Contains(ConfigurationProvider.ClientContactMessage, Do("Image logoTag.png"));
+
+            Do("Button SUBMIT");
+            Assert.Contains("INVALID ACTIVATION CODE HAS BEEN ENTERED", Platform.Render());
+
+            Do("Entry Activation Code", "TOKEN2025");
+            Assert.Contains("ALERT OTP Seed Setup: Seed could not be decrypted and stored", Do("Button SUBMIT"));
+            Assert.Null(Settings.ReadToken());
+
+            Do("Entry Activation Code", "TOKEN2026");
+            Do("Button SUBMIT");
+            Assert.IsType<MasterDetailPage>(MainPage);
+            Assert.Equal(RfcSecret, Settings.ReadToken().SecretKey);
+            Assert.Equal(-1, Settings.ReadToken().Counter);
+        }
+    }
+}
