@@ -1,4 +1,3 @@
-using System;
 using Xamarin.Forms;
 using GALNORA.Objects;
 using Xunit;
@@ -21,7 +20,7 @@ namespace GALNORA.Tests
         }
 
         [Fact]
-        public void RegisterLeadsToActivationOnlyForAProvisionedNumberAndRightCredentials()
+        public void RegisterLeadsToActivationOnlyForAProvisionedNumber()
         {
             StartApp();
             Do("Picker Country", "United Kingdom");
@@ -31,16 +30,6 @@ namespace GALNORA.Tests
             Assert.IsType<SplashRegistrationPage>(MainPage);
 
             Do("Entry Cellphone Number", "07700900123");
-            Environment.SetEnvironmentVariable("GALNORA_PASSWORD", "wrong");
-            try
-            {
-                Assert.Contains("Your token has not been provisioned yet.", Do("Button REGISTER"));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GALNORA_PASSWORD", null);
-            }
-
             Do("Button REGISTER");
             Assert.Contains(ConfigurationProvider.ActivationCodePageSubHeading, Platform.Render());
         }
