@@ -80,11 +80,7 @@ namespace GALNORA.Tests
 
         public SeedServerFixture()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string address = "http://localhost:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/seed/";
-            probe.Stop();
-
+            string address = LoopbackAddress("/seed/");
             _server = new Server(Path.Combine(AppContext.BaseDirectory, "registrations.json"), address);
             Task.Run(_server.Serve);
             Environment.SetEnvironmentVariable("GALNORA_SEED_ADDRESS", address);
@@ -93,6 +89,18 @@ namespace GALNORA.Tests
         public void Dispose()
         {
             _server.Dispose();
+        }
+
+        /// <summary>
+        /// An address on a free loopback port
+        /// </summary>
+        public static string LoopbackAddress(string path)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string address = "http://localhost:" + ((IPEndPoint)probe.LocalEndpoint).Port + path;
+            probe.Stop();
+            return address;
         }
     }
 }

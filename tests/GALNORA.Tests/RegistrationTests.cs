@@ -1,3 +1,6 @@
+using System;
+using System.Net;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using GALNORA.Objects;
 using Xunit;
@@ -32,6 +35,39 @@ namespace GALNORA.Tests
             Do("Entry Cellphone Number", "07700900123");
             Do("Button REGISTER");
             Assert.Contains(ConfigurationProvider.ActivationCodePageSubHeading, Platform.Render());
+        }
+
+        [Fact]
+        public void RegisterSendsTheChosenDiallingCodeAndRefusesABackendError()
+        {
+            string seedAddress = Environment.GetEnvironmentVariable("GALNORA_SEED_ADDRESS");
+            string address = SeedServerFixture.LoopbackAddress("/failing/");
+            using (HttpListener backend = new HttpListener())
+            {
+                backend.Prefixes.Add(address);
+                backend.Start();
+                Task<string> registrationID = Task.Run(() =>
+                {
+                    HttpListenerContext context = backend.GetContext();
+                    context.Response.StatusCode = 500;
+                    context.Response.Close();
+                    return context.Request.QueryString["registrationID"];
+                });
+                Environment.SetEnvironmentVariable("GALNORA_SEED_ADDRESS", address);
+                try
+                {
+                    StartApp();
+                    Do("Picker Country", "Gambia");
+                    Do("Entry Cellphone Number", "7012345");
+                    Assert.Contains("ALERT OTP Seed Request: Your token has not been provisioned yet.", Do("Button REGISTER"));
+                    Assert.IsType<SplashRegistrationPage>(MainPage);
+                    Assert.Equal("2207012345", registrationID.Result);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("GALNORA_SEED_ADDRESS", seedAddress);
+                }
+            }
         }
 
         [Fact]

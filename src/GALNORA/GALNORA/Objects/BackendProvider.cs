@@ -29,6 +29,7 @@ namespace GALNORA.Objects
                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
                 HttpResponseMessage response = await client.PostAsync(_backendCredentialsProvider.SeedAddress + "?f=pjson&registrationID=" + countryCodedCellNumber, new StringContent(string.Empty, Encoding.UTF8));
+                response.EnsureSuccessStatusCode();
                 string responseBody = await response.Content.ReadAsStringAsync();
 
                 // Deserialise response accordingly

@@ -482,7 +482,7 @@ namespace GALNORA.Objects {
                 pickerCountry.Items.Add("France - 33");
                 pickerCountry.Items.Add("French Polynesia - 689");
                 pickerCountry.Items.Add("Gabon - 241");
-                pickerCountry.Items.Add("Gambia - 679");
+                pickerCountry.Items.Add("Gambia - 220");
                 pickerCountry.Items.Add("Georgia - 995");
                 pickerCountry.Items.Add("Germany - 49");
                 pickerCountry.Items.Add("Ghana - 233");
