@@ -38,7 +38,7 @@ namespace GALNORA.Tests
         }
 
         [Fact]
-        public void RegisterSendsTheChosenDiallingCodeAndRefusesABackendError()
+        public async Task RegisterSendsTheChosenDiallingCodeAndRefusesABackendError()
         {
             string seedAddress = Environment.GetEnvironmentVariable("GALNORA_SEED_ADDRESS");
             string address = SeedServerFixture.LoopbackAddress("/failing/");
@@ -61,7 +61,7 @@ namespace GALNORA.Tests
                     Do("Entry Cellphone Number", "7012345");
                     Assert.Contains("ALERT OTP Seed Request: Your token has not been provisioned yet.", Do("Button REGISTER"));
                     Assert.IsType<SplashRegistrationPage>(MainPage);
-                    Assert.Equal("2207012345", registrationID.Result);
+                    Assert.Equal("2207012345", await registrationID);
                 }
                 finally
                 {
