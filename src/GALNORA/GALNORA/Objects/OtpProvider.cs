@@ -95,8 +95,8 @@ namespace GALNORA.Objects
                                      | (hmacArray[offset + 1] & 0xff) << 16
                                        | (hmacArray[offset + 2] & 0xff) << 8
                                          | (hmacArray[offset + 3] & 0xff);
-                int hotCode = truncHash % (int)Math.Pow(10, digits);
-                return hotCode.ToString(string.Empty.PadRight(digits, '0'));
+                int hotpCode = truncHash % (int)Math.Pow(10, digits);
+                return hotpCode.ToString(string.Empty.PadRight(digits, '0'));
             }
             catch (Exception e)
             {

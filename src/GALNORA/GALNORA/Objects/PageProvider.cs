@@ -93,7 +93,7 @@ namespace GALNORA.Objects
         public Operation AttemptToLoginIsSuccessful(string pin)
         {
             //Create operation 
-            return this._preferencesProvider.HasMacthingPin(pin);
+            return this._preferencesProvider.HasMatchingPin(pin);
         }
 
         /// <summary>
@@ -234,12 +234,12 @@ namespace GALNORA.Objects
                     else
                     {
                         //Create token
-                        Operation tokenReponse = this._otpProvider.CreateToken(this._seedResponse,txtActivationCode.Text.Trim());
+                        Operation tokenResponse = this._otpProvider.CreateToken(this._seedResponse,txtActivationCode.Text.Trim());
 
                             //Check for success
-                        if(tokenReponse.Result == OperationResult.Failure)
+                        if(tokenResponse.Result == OperationResult.Failure)
                         {
-                            Application.Current.MainPage.DisplayAlert(tokenReponse.Name, tokenReponse.Message, ConfigurationProvider.CloseButtonText);
+                            Application.Current.MainPage.DisplayAlert(tokenResponse.Name, tokenResponse.Message, ConfigurationProvider.CloseButtonText);
                         }
                         else
                         {
@@ -328,12 +328,12 @@ namespace GALNORA.Objects
                     else
                     {
                         //Create token
-                        Operation tokenReponse = this._otpProvider.CreateToken(this._seedResponse,txtActivationCode.Text.Trim());
+                        Operation tokenResponse = this._otpProvider.CreateToken(this._seedResponse,txtActivationCode.Text.Trim());
 
                         //Check for success
-                        if (tokenReponse.Result == OperationResult.Failure)
+                        if (tokenResponse.Result == OperationResult.Failure)
                         {
-                            Application.Current.MainPage.DisplayAlert(tokenReponse.Name, tokenReponse.Message, ConfigurationProvider.CloseButtonText);
+                            Application.Current.MainPage.DisplayAlert(tokenResponse.Name, tokenResponse.Message, ConfigurationProvider.CloseButtonText);
                         }
                         else
                         {

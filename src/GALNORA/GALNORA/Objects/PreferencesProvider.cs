@@ -25,7 +25,7 @@ namespace GALNORA.Objects
         /// Compare the entered PIN with the saved one
         /// </summary>
         /// <returns>Login operation, its response whether the PINs match</returns>
-        public Operation HasMacthingPin(string pin)
+        public Operation HasMatchingPin(string pin)
         {
             Operation result = new Operation("Login");
 
