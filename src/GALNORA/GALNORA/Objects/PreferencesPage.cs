@@ -29,10 +29,10 @@ namespace GALNORA.Objects
                     VerticalOptions = LayoutOptions.Center
                 };
 
-                StackLayout topLayout = new StackLayout { BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill, Padding = new Thickness(15, 25, 15, 0), Spacing = 0, Children = {
+                StackLayout headingLayout = new StackLayout { BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill, Padding = new Thickness(15, 25, 15, 0), Spacing = 0, Children = {
                     lblHeading } };
 
-                StackLayout topLayout2 = new StackLayout { VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill, Padding = new Thickness(15), Spacing = 0, Children = {
+                StackLayout subHeadingLayout = new StackLayout { VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill, Padding = new Thickness(15), Spacing = 0, Children = {
                     lblSubHeading } };
 
 
@@ -52,8 +52,8 @@ namespace GALNORA.Objects
 
 
 
-                grid.Children.Add(topLayout, 0, 0);
-                grid.Children.Add(topLayout2, 0, 1);
+                grid.Children.Add(headingLayout, 0, 0);
+                grid.Children.Add(subHeadingLayout, 0, 1);
 
                 View layout = Device.OS == TargetPlatform.iOS ? PreferencesForIos(pageprovider, masterDetailPage) : PreferencesForAndroid(pageprovider, masterDetailPage);
 

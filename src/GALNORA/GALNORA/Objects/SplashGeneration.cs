@@ -45,7 +45,7 @@ namespace GALNORA.Objects
                     FontFamily = "ModenaRegular",
                     TextColor = Color.FromHex(ConfigurationProvider.AppColourGrey)
                 };
-                var imageContainer = new StackLayout
+                var secureConnectLayout = new StackLayout
                 {                    
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
@@ -55,10 +55,10 @@ namespace GALNORA.Objects
                     Children = { labelSECURE, labelCONNECT },
                     Spacing = 0
                 };
-                imageContainer.FadeTo(1, 800, Easing.CubicInOut);
+                secureConnectLayout.FadeTo(1, 800, Easing.CubicInOut);
                 grid = new Grid { RowDefinitions = { new RowDefinition { Height = new GridLength(2, GridUnitType.Star) }, new RowDefinition { Height = new GridLength(1, GridUnitType.Star) } }, ColumnDefinitions = { new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) } } };
                 grid.Children.Add(logo, 0, 0);
-                grid.Children.Add(imageContainer, 0, 0);
+                grid.Children.Add(secureConnectLayout, 0, 0);
                 grid.Children.Add(progress, 0, 1);
                 Content = grid;
             }

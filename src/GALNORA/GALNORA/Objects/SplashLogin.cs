@@ -68,7 +68,7 @@ namespace GALNORA.Objects
 					TextColor = Color.FromHex(ConfigurationProvider.AppColourGrey),
 				};
 
-				var connectLabel = new StackLayout
+				var secureConnectLayout = new StackLayout
 				{
 					HorizontalOptions = LayoutOptions.Center,
 					VerticalOptions = LayoutOptions.Center,
@@ -82,7 +82,7 @@ namespace GALNORA.Objects
 					Spacing = 0
 				};
 
-				connectLabel.FadeTo(1, 800, Easing.CubicInOut);
+				secureConnectLayout.FadeTo(1, 800, Easing.CubicInOut);
 
 				grid = new Grid
 				{
@@ -99,7 +99,7 @@ namespace GALNORA.Objects
 
 				grid.Children.Add(logo, 0, 0);
 
-				grid.Children.Add(connectLabel, 0, 0);
+				grid.Children.Add(secureConnectLayout, 0, 0);
 
 				grid.Children.Add(progress, 0, 1);
 
@@ -249,7 +249,7 @@ namespace GALNORA.Objects
 					}
 				};
 
-				var pinEntryField = new BoxView{
+				var pinBottomBorder = new BoxView{
 					BackgroundColor = Color.FromHex("#80c3dc"),
 					HeightRequest = 2,
 					VerticalOptions = LayoutOptions.End,
@@ -262,7 +262,7 @@ namespace GALNORA.Objects
 				else
 				{
 					outerInnerSection.Children.Add(pinCode_Droid, 0, 0);
-					outerInnerSection.Children.Add(pinEntryField, 0, 0);
+					outerInnerSection.Children.Add(pinBottomBorder, 0, 0);
 				}
 
 				outerInnerSection.Children.Add(disclaimerLabel, 0, 1);

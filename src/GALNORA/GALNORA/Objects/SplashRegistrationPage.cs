@@ -63,7 +63,7 @@ namespace GALNORA.Objects {
                     TextColor = Color.FromHex(ConfigurationProvider.AppColourGrey)
                 };
 
-                var lablePasswordReplacementLayout = new StackLayout()
+                var secureConnectLayout = new StackLayout()
                 {
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
@@ -74,7 +74,7 @@ namespace GALNORA.Objects {
                     Spacing = 0
                 };
 
-                lablePasswordReplacementLayout.FadeTo(1, 800, Easing.CubicInOut);
+                secureConnectLayout.FadeTo(1, 800, Easing.CubicInOut);
 
                 //create the grid which we will use to position our objects in the
                 _grid = new Grid()
@@ -90,7 +90,7 @@ namespace GALNORA.Objects {
                     },
                 };
                 _grid.Children.Add(logo, 0, 0);                
-                _grid.Children.Add(lablePasswordReplacementLayout, 0, 0);
+                _grid.Children.Add(secureConnectLayout, 0, 0);
                 _grid.Children.Add(_progress, 0, 1);
 
                 //Creation of the labels and the stack panel for it
@@ -274,7 +274,7 @@ namespace GALNORA.Objects {
                     TranslationY = -5
                 };
 
-                var _buttons_hr = new BoxView()
+                var _country_droid_hr = new BoxView()
                 {
                     BackgroundColor = Color.FromHex("#80c3dc"),
                     HeightRequest = 2,
@@ -293,7 +293,7 @@ namespace GALNORA.Objects {
                     }else
                     {
                         _registerGrid.Children.Add(_country, 0, 0);
-                        _registerGrid.Children.Add(_buttons_hr, 0, 0);                           
+                        _registerGrid.Children.Add(_country_droid_hr, 0, 0);                           
                     }
                 }catch(Exception e)
                 {

@@ -78,7 +78,7 @@ namespace GALNORA.Objects
                         lblOtp.Text = FormatTokenCode((string)operation.Response);
                 };
 
-                var imgBell = new Image
+                var imgLogoTag = new Image
                 {
                     Aspect = Aspect.AspectFit,
                     VerticalOptions = LayoutOptions.Center,
@@ -87,9 +87,9 @@ namespace GALNORA.Objects
                     Source = ConfigurationProvider.LogoImage
                 };
 
-                var clickHold = new TapGestureRecognizer();
-                clickHold.Tapped += async (sender, e) => await Application.Current.MainPage.DisplayAlert(ConfigurationProvider.ClientName, ConfigurationProvider.ClientContactMessage, ConfigurationProvider.CloseButtonText);
-                imgBell.GestureRecognizers.Add(clickHold);
+                var showContactMessage = new TapGestureRecognizer();
+                showContactMessage.Tapped += async (sender, e) => await Application.Current.MainPage.DisplayAlert(ConfigurationProvider.ClientName, ConfigurationProvider.ClientContactMessage, ConfigurationProvider.CloseButtonText);
+                imgLogoTag.GestureRecognizers.Add(showContactMessage);
 
                 var imgSettingsGear = new Image
                 {
@@ -100,9 +100,9 @@ namespace GALNORA.Objects
                     Source = ConfigurationProvider.CogImage
                 };
 
-                var clickHoldToShow = new TapGestureRecognizer();
-                clickHoldToShow.Tapped += (sender, e) => masterDetailPage.IsPresented = true;
-                imgSettingsGear.GestureRecognizers.Add(clickHoldToShow);
+                var showPreferences = new TapGestureRecognizer();
+                showPreferences.Tapped += (sender, e) => masterDetailPage.IsPresented = true;
+                imgSettingsGear.GestureRecognizers.Add(showPreferences);
 
                 var lblAppName = new CustomLabel
                 {
@@ -112,7 +112,7 @@ namespace GALNORA.Objects
                     HorizontalOptions = LayoutOptions.Center
                 };
 
-                var imgIsAdmin = new Image
+                var imgIsLogo = new Image
                 {
                     Aspect = Aspect.AspectFit,
                     VerticalOptions = LayoutOptions.Start,
@@ -123,7 +123,7 @@ namespace GALNORA.Objects
                                 
                 var openIsWebsite = new TapGestureRecognizer();
                 openIsWebsite.Tapped += (sender, e) => Device.OpenUri(new Uri("https://www.company.example/"));
-                imgIsAdmin.GestureRecognizers.Add(openIsWebsite);
+                imgIsLogo.GestureRecognizers.Add(openIsWebsite);
 
                 var containerGrid = new Grid
                 {
@@ -143,7 +143,7 @@ namespace GALNORA.Objects
                     },
                     Scale = 0.5
                 };
-                containerGrid.Children.Add(imgIsAdmin, 0, 0);
+                containerGrid.Children.Add(imgIsLogo, 0, 0);
                 containerGrid.Children.Add(lblOtp, 0, 1);
                 containerGrid.Children.Add(otpButton, 0, 2);
 
@@ -164,7 +164,7 @@ namespace GALNORA.Objects
                 };
                 masterGrid.Children.Add(header, 0, 0);
                 masterGrid.Children.Add(containerGrid, 0, 1);
-                masterGrid.Children.Add(imgBell, 0, 2);
+                masterGrid.Children.Add(imgLogoTag, 0, 2);
                 masterGrid.Children.Add(lblAppName, 0, 2);
                 masterGrid.Children.Add(imgSettingsGear, 0, 2);                
 
