@@ -110,9 +110,9 @@ namespace GALNORA.Objects
         private string _secretKey = null;
         private int _counter;
 
-        public GenerationReadyToken(Interfaces.ISettingsFileProvider _settingsFileProvider)
+        public GenerationReadyToken(ISettingsFileProvider settingsFileProvider)
         {
-            PrepTokenForOtpGeneration(_settingsFileProvider);
+            PrepTokenForOtpGeneration(settingsFileProvider);
         }
 
         public string SecretKey
@@ -125,18 +125,18 @@ namespace GALNORA.Objects
             set { _counter = value; }
         }
 
-        private void PrepTokenForOtpGeneration(ISettingsFileProvider _settingsFileProvider)
+        private void PrepTokenForOtpGeneration(ISettingsFileProvider settingsFileProvider)
         {
             try
             {
                 //Read token in storage
-                Token currentToken = _settingsFileProvider.ReadToken();
+                Token currentToken = settingsFileProvider.ReadToken();
 
                 //Increase counter by one
                 currentToken.Counter++;
 
                 //Save token with new counter
-                _settingsFileProvider.Save(currentToken);
+                settingsFileProvider.Save(currentToken);
 
                 // Prep ready properties
                 _secretKey = currentToken.SecretKey;

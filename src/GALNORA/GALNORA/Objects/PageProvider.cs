@@ -197,9 +197,7 @@ namespace GALNORA.Objects
             try
             {
                 //Textfield wrapper
-                EntryParams entryParams = new EntryParams(10, EntryType.Free, true);
-                iOSEntry txtActivationCode = new iOSEntry(entryParams);
-                txtActivationCode = new iOSEntry(new EntryParams(10, EntryType.Free, false));
+                iOSEntry txtActivationCode = new iOSEntry(new EntryParams(10, EntryType.Free, false));
                 txtActivationCode.VerticalOptions = LayoutOptions.Center;
                 txtActivationCode.HeightRequest = 45;
                 txtActivationCode.TextColor = Color.White;
@@ -291,8 +289,7 @@ namespace GALNORA.Objects
             try
             {
                 //Textfield wrapper
-                EntryParams entryParams = new EntryParams(10, EntryType.Free, true);
-                DroidEntry txtActivationCode = new DroidEntry(entryParams);
+                DroidEntry txtActivationCode = new DroidEntry(new EntryParams(10, EntryType.Free, true));
                 txtActivationCode.VerticalOptions = LayoutOptions.Center;
                 txtActivationCode.HeightRequest = 45;
                 txtActivationCode.TextColor = Color.White;

@@ -71,8 +71,7 @@ namespace GALNORA.Objects
         {
             try
             {                
-                var task = progress.ProgressTo(1, 4000, Easing.SpringIn);
-                await task;
+                await progress.ProgressTo(1, 4000, Easing.SpringIn);
                 Application.Current.MainPage = pageProvider.Home();
             }
             catch(Exception ex)

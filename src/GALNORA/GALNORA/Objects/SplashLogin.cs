@@ -220,7 +220,7 @@ namespace GALNORA.Objects
 					VerticalOptions = LayoutOptions.Center,
 					HorizontalOptions = LayoutOptions.End,
 					WidthRequest = 45,
-					Source = "logoTag.png"
+					Source = ConfigurationProvider.LogoImage
 				};
 
 				var appName = new CustomLabel

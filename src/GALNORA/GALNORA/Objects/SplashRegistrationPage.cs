@@ -10,7 +10,7 @@ namespace GALNORA.Objects {
         Grid _grid;
         Grid _outerGrid;
         CustomPicker _country;
-        ExtendedEntryControl.Forms.Plugin.Abstractions.ExtendedEntry _cellNumber_Droid;
+        ExtendedEntry _cellNumber_Droid;
         iOSEntry _cellNumber_IOS;
         Button _btnSubmit;
         
@@ -225,7 +225,7 @@ namespace GALNORA.Objects {
                     VerticalOptions = LayoutOptions.Center,
                     HorizontalOptions = LayoutOptions.End,
                     WidthRequest = 45,
-                    Source = "logoTag.png"
+                    Source = ConfigurationProvider.LogoImage
                 };
 
                 CustomLabel system_name_label = new CustomLabel()

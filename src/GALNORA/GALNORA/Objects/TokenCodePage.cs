@@ -177,7 +177,7 @@ namespace GALNORA.Objects
                         if (masterDetailPage.IsPresented)
                             lblPageHeading.Text = string.Empty;
                         else
-                            lblPageHeading.Text = "Token Code";
+                            lblPageHeading.Text = ConfigurationProvider.TokenCodePageHeading;
                     }
                 };             
 
