@@ -115,14 +115,6 @@ namespace GALNORA.Objects
         {
             try
             { 
-                //Back ground
-                BoxView background = new BoxView
-                {
-                    BackgroundColor = Color.White,
-                    VerticalOptions = LayoutOptions.Fill,
-                    HorizontalOptions = LayoutOptions.Fill
-                };
-
                 //Header text
                 CustomLabel lblOtpHeader =  new CustomLabel { Text = ConfigurationProvider.ActivationCodePageHeading, FontAttributes = FontAttributes.Bold, FontSize = 20, TextColor = Color.FromHex(ConfigurationProvider.AppColourGrey), BackgroundColor = Color.Transparent, VerticalOptions = LayoutOptions.Center };
 

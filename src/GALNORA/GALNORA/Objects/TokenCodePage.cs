@@ -14,13 +14,6 @@ namespace GALNORA.Objects
             {
                 NavigationPage.SetHasNavigationBar(this, false);
 
-                var bv = new BoxView
-                {
-                    BackgroundColor = Color.White,
-                    VerticalOptions = LayoutOptions.Fill,
-                    HorizontalOptions = LayoutOptions.Fill
-                };
-
                 var lblPageHeading = new CustomLabel
                 {
                     Text = ConfigurationProvider.TokenCodePageHeading,
